@@ -61,6 +61,8 @@ public class PlayerController : MonoBehaviour {
 		if( remainder == 0 &&  speed){
 			// Triples the step each time it is met: 60 becomes 180.
 			threshold += threshold * 2;
+			speed = false;
+			StartCoroutine( speedUp() );
 		}
 	}
 

@@ -39,6 +39,7 @@ public static class Engine {
 		scenes.Clear(); routines.Clear(); pending.Clear(); destroys.Clear(); draws.Clear();
 		frame = 0;
 		Time.time = 0;
+		Time.timeScale = 1;
 		fire = fireBefore = false;
 		touches = new Touch[0];
 		click = null;

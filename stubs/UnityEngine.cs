@@ -11,7 +11,6 @@ namespace UnityEngine {
 public class Object {
 	public string name;
 	public static void Destroy(Object obj) => Engine.destroys.Add(obj);
-	public override string ToString() => GetType().Name;
 }
 
 public class GameObject : Object {

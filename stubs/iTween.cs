@@ -10,7 +10,7 @@ public class iTween : MonoBehaviour {
 
 	public static Hashtable Hash(params object[] args) {
 		var hash = new Hashtable();
-		for (int i = 0; i + 1 < args.Length; i += 2) hash[args[i]] = args[i + 1];
+		for (int i = 0; i < args.Length; i += 2) hash[args[i]] = args[i + 1];
 		return hash;
 	}
 

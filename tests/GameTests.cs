@@ -58,6 +58,8 @@ public class GameTests {
 		Run("wait 3.5");
 		Assert.True(Music.mute);
 		Assert.False(Music.isPlaying);
+		Run("click 500 252");
+		Assert.DoesNotContain("sound clickSound", output.ToString());
 	}
 
 	[Fact]
@@ -82,12 +84,10 @@ public class GameTests {
 		Assert.True(Drawn("sound_off"));
 		Engine.Unload();
 		Assert.Equal("audio=no", File.ReadAllText(PlayerPrefs.path).Trim());
-		output.GetStringBuilder().Clear();
 		Game.Start();
-		Run("wait 3.5", "click 500 252");
-		Assert.DoesNotContain("sound clickSound", output.ToString());
-		Game.Start();
-		Run("wait 3.5", "click 945 55");
+		Run("wait 3.5");
+		Assert.True(Music.mute);
+		Run("click 945 55");
 		Assert.False(Music.mute);
 		Assert.True(Music.isPlaying);
 	}
@@ -141,6 +141,17 @@ public class GameTests {
 		Run("hold 0.1");
 		Assert.True(body.velocity.y > 0);
 		Assert.True(body.transform.position.y > y);
+	}
+
+	[Fact]
+	public void SixtyMetresSpeedTheGameUp() {
+		Fly();
+		Run("wait 19.4");
+		Assert.Equal(1f, Time.timeScale);
+		Run("wait 0.2");
+		Assert.Equal(1.02f, Time.timeScale);
+		Run("wait 3");
+		Assert.Equal(1.02f, Time.timeScale);
 	}
 
 	[Fact]
