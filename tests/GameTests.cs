@@ -33,8 +33,8 @@ public class GameTests {
 		Run("wait 3.5", "click 500 252", "wait 0.1", "click 960 300", "click 505 495", "wait 0.1");
 	}
 
-	void Fly() {
-		ToRace();
+	void Fly(string prefs = "") {
+		ToRace(prefs);
 		Run("wait 0.5", "hold 0.02", "wait 0.02");
 	}
 
@@ -236,8 +236,8 @@ public class GameTests {
 
 	[Fact]
 	public void MutedRunPlaysNoSound() {
-		ToRace("audio=no");
-		Run("wait 0.5", "hold 0.02", "wait 0.02", "hit Rock", "hit Rock");
+		Fly("audio=no");
+		Run("hit Rock", "hit Rock");
 		Assert.True(Get<PlayerController>("Avatar").dead);
 		Assert.DoesNotContain("sound ", output.ToString());
 	}
