@@ -152,6 +152,8 @@ public class GameTests {
 		Assert.Equal(1.02f, Time.timeScale);
 		Run("wait 3");
 		Assert.Equal(1.02f, Time.timeScale);
+		Run("hit Rock", "hit Rock", "wait 1.3", "hold 0.1");
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
