@@ -40,9 +40,9 @@ public class HomeMenu : MonoBehaviour {
 			loadingOverlay.SetActive( true );
 		}
 		async = Application.LoadLevelAsync( levelName );
-		// Setting yoyo stops OnGUI from drawing any menu buttons, so nothing can be pressed during
+		// Setting isLoading stops OnGUI from drawing any menu buttons, so nothing can be pressed during
 		// the load.
-		yoyo = true;
+		isLoading = true;
 		yield return async;
 	}
 
@@ -68,7 +68,7 @@ public class HomeMenu : MonoBehaviour {
 	}
 
 	AsyncOperation async;
-	bool yoyo;
+	bool isLoading;
 
 	float scrWidth;
 	float scrHeight;
@@ -96,7 +96,7 @@ public class HomeMenu : MonoBehaviour {
 			GUI.DrawTexture( new Rect( scrWidth / 2 - (scrWidth * 0.175f ) + fillPercentage, scrHeight * 0.6f, (scrWidth * 0.35f) - fillPercentage, scrHeight * 0.05f ), newProgressBar );
 		}
 
-		if( !yoyo ){
+		if( !isLoading ){
 			GUI.skin = myskin;
 			if( !visible ){		
 				if (GUI.Button (new Rect (((scrWidth / 2) - (btnWidth / 2)),scrHeight * 0.35f, btnWidth,btnHeight), startt)) {
