@@ -26,39 +26,39 @@ public class RaceTimer : MonoBehaviour {
 			if(!currentCopter.activeSelf){
 				currentCopter.SetActive(true);
 			}
-			GameObject A2 = GameObject.Find("Avatar");
-			if(A2.activeSelf){
-				A2.SetActive(false);
+			GameObject avatar = GameObject.Find("Avatar");
+			if(avatar.activeSelf){
+				avatar.SetActive(false);
 			}
-			GameObject E = GameObject.Find("Eagle");
-			if(E.activeSelf){
-				E.SetActive(false);
+			GameObject eagle = GameObject.Find("Eagle");
+			if(eagle.activeSelf){
+				eagle.SetActive(false);
 			}
 		}else if(choosed.Equals("Avatar")){
 			currentCopter = GameObject.Find("Avatar");
 			if(!currentCopter.activeSelf){
 				currentCopter.SetActive(true);
 			}
-			GameObject C2 = GameObject.Find("Copter");
-			if(C2.activeSelf){
-				C2.SetActive(false);
+			GameObject copter = GameObject.Find("Copter");
+			if(copter.activeSelf){
+				copter.SetActive(false);
 			}
-			GameObject E = GameObject.Find("Eagle");
-			if(E.activeSelf){
-				E.SetActive(false);
+			GameObject eagle = GameObject.Find("Eagle");
+			if(eagle.activeSelf){
+				eagle.SetActive(false);
 			}
 		}else if(choosed.Equals("Eagle")){
 			currentCopter = GameObject.Find("Eagle");
 			if(!currentCopter.activeSelf){
 				currentCopter.SetActive(true);
 			}
-			GameObject C2 = GameObject.Find("Copter");
-			if(C2.activeSelf){
-				C2.SetActive(false);
+			GameObject copter = GameObject.Find("Copter");
+			if(copter.activeSelf){
+				copter.SetActive(false);
 			}
-			GameObject A2 = GameObject.Find("Avatar");
-			if(A2.activeSelf){
-				A2.SetActive(false);
+			GameObject avatar = GameObject.Find("Avatar");
+			if(avatar.activeSelf){
+				avatar.SetActive(false);
 			}
 		}
 		instance = this;
@@ -73,19 +73,16 @@ public class RaceTimer : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// The font size is 12.5% of the screen height, so a 1080-pixel-high screen gives 135.
-		countdownText.fontSize = (int)((float)Screen.height * 0.125f);
+		countdownText.fontSize = (int)(Screen.height * 0.125f);
 		StartCountdown();
 	}
 
 	void Update(){
 		if (countdownShowing) {
 			var auxCol = countdownText.material.color;
-			var auxR = auxCol.r;
-			var auxG = auxCol.g;
-			var auxB = auxCol.b;
 			// Alpha falls by 1.5 per second, so text at full alpha fades out in about 0.67 s.
 			var auxA = auxCol.a - (Time.deltaTime*1.5f);
-			countdownText.material.color = new Color (auxR, auxG, auxB, auxA);
+			countdownText.material.color = new Color (auxCol.r, auxCol.g, auxCol.b, auxA);
 			if(auxA <= 0){
 				countdownShowing = false;
 				countdownText.enabled = false;
