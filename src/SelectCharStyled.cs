@@ -61,15 +61,13 @@ public class SelectCharStyled : MonoBehaviour {
 		StartCoroutine(checkHorizontalSwipes());
 		scrWidth = Screen.width;
 		scrHeight = Screen.height;
-		int i = 0;
 		for(int char_i = 0; char_i < charsPrefabs.Length; char_i++)
 		{
-			GameObject obBact = charsPrefabs[char_i].gameObject;
+			GameObject character = charsPrefabs[char_i].gameObject;
 			// Every character starts at the far-right marker and eases into place through Animate.
-			obBact.transform.position = markerRight2.position;
-			obBact.name = charsPrefabs[char_i].gameObject.name;
-			chars[i] = obBact;
-			i++;
+			character.transform.position = markerRight2.position;
+			character.name = charsPrefabs[char_i].gameObject.name;
+			chars[char_i] = character;
 		}
 	}
 	
@@ -92,7 +90,7 @@ public class SelectCharStyled : MonoBehaviour {
 	{
 		if (async != null) {
 			GUI.DrawTexture(new Rect(scrWidth/2 - (scrWidth*0.175f), scrHeight*0.6f, scrWidth*0.35f, scrHeight*0.05f), emptyProgressBar);
-			float barLen = (float)scrWidth*0.35f * async.progress;
+			float barLen = scrWidth*0.35f * async.progress;
 			GUI.DrawTexture(new Rect(scrWidth/2 - (scrWidth*0.175f), scrHeight*0.6f, scrWidth*0.35f, scrHeight*0.05f), fullProgressBar);
 			// The remaining part is covered from barLen to the end. For a 1000-pixel width the bar
 			// starts at 325 and is 350 wide; at progress 0.4, barLen is 140 and the cover starts
@@ -100,8 +98,7 @@ public class SelectCharStyled : MonoBehaviour {
 			GUI.DrawTexture(new Rect(scrWidth/2 - (scrWidth*0.175f) + barLen, scrHeight*0.6f, (scrWidth*0.35f) - barLen, scrHeight*0.05f), newProgressBar);
 		}
 		if (!yoyo) {
-			GameObject tem = chars [currentChar];
-			named = tem.name;
+			named = chars [currentChar].name;
 			checkCurrent();
 			Animate ();
 			GUI.skin = myskin;
