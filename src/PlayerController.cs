@@ -18,7 +18,7 @@ public class PlayerController : MonoBehaviour {
 	private Vector3 startPosition;
 	public GUIText distance;
 	int threshold = 60;
-	bool speed= true;
+	bool canSpeedUp= true;
 	Rigidbody2D myRigidbody;
 	public static PlayerController instance;
 	public GameObject smoke;
@@ -58,10 +58,10 @@ public class PlayerController : MonoBehaviour {
 		}
 
 		int remainder = score % threshold;
-		if( remainder == 0 &&  speed){
+		if( remainder == 0 &&  canSpeedUp){
 			// Triples the step each time it is met: 60 becomes 180.
 			threshold += threshold * 2;
-			speed = false;
+			canSpeedUp = false;
 			StartCoroutine( speedUp() );
 		}
 	}
@@ -69,7 +69,7 @@ public class PlayerController : MonoBehaviour {
 	IEnumerator speedUp(){
 		Time.timeScale += 0.02f;
 		yield return new WaitForSeconds(2);
-		speed = true;
+		canSpeedUp = true;
 	}
 
 	void OnCollisionEnter2D(Collision2D collider){
